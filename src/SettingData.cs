@@ -1,0 +1,112 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SettingData : MonoBehaviour {
+    public iManager Manager;
+    public InputField FldBirth;
+    public Dropdown DropAge, DropLanguage, DropLanguage2nd;
+    public GameObject PanelInfo;
+    public Toggle TglRandomize, TglCategorize, TglAutoPlay, TglRandom, TglOrder;
+    private bool proceed;
+
+    /// <summary>
+    /// Writes the form into the user record and saves it. An invalid birth year leaves BirthYear at
+    /// 0.
+    /// </summary>
+    public void Save() {
+        int.TryParse(FldBirth.text, out Manager.User.BirthYear);
+
+        Manager.User.Language = DropLanguage.itemText.text;
+
+        if(TglRandomize.isOn) {
+            Manager.User.Mode = "Randomize";
+            Manager.User.AutoPlay = TglAutoPlay.isOn;
+        }
+        else {
+            Manager.User.Mode = "Categorize";
+            // Autoplay is forced off outside random mode.
+            Manager.User.AutoPlay = false;
+        }
+
+        // Play order is always saved as false, whatever TglOrder shows.
+        Manager.User.PlayInOrder = false;
+        
+        Manager.SaveUser();
+    }
+
+    public void Load() {
+        FldBirth.text = Manager.User.BirthYear.ToString();
+
+        // Only the dropdown's item label text is written, not its selected index.
+        DropLanguage.itemText.text = Manager.User.Language;
+
+        if(Manager.User.Mode == "Randomize") {
+            TglRandomize.isOn = true;
+            TglAutoPlay.isOn = Manager.User.AutoPlay;
+        }
+        else {
+            TglRandomize.isOn = false;
+            TglAutoPlay.isOn = false;
+        }
+
+        if(Manager.User.PlayInOrder) TglOrder.isOn = true;
+        else TglOrder.isOn = false;
+    }
+
+    public void ChildAge() {
+    }
+
+    public void ChangeRandomize() {
+        // Re-entrancy guard: setting the paired toggle fires its handler, which would otherwise
+        // toggle this one back.
+        if(proceed) return;
+        proceed = true;
+        if(TglRandomize.isOn) {
+            TglCategorize.isOn = false;
+            TglAutoPlay.interactable = true;
+        }
+        else {
+            TglCategorize.isOn = true;
+            TglAutoPlay.interactable = false;
+        }
+        proceed = false;
+    }
+
+    public void ChangeCategorize() {
+        if(proceed) return;
+        proceed = true;
+        if(TglCategorize.isOn) {
+            TglRandomize.isOn = false;
+            TglAutoPlay.interactable = false;
+        }
+        else {
+            TglRandomize.isOn = true;
+            TglAutoPlay.interactable = true;
+        }
+        proceed = false;
+    }
+
+    public void ChangeRandom() {
+        if(proceed) return;
+        proceed = true;
+        if(TglRandom.isOn) {
+            TglOrder.isOn = false;
+        }
+        else {
+            TglOrder.isOn = true;
+        }
+        proceed = false;        
+    }
+
+    public void ChangeOrder() {
+        if(proceed) return;
+        proceed = true;
+        if(TglOrder.isOn) {
+            TglRandom.isOn = false;
+        }
+        else {
+            TglRandom.isOn = true;
+        }
+        proceed = false;
+    }
+}
