@@ -16,7 +16,7 @@ public class SettingData : MonoBehaviour {
     public void Save() {
         int.TryParse(FldBirth.text, out Manager.User.BirthYear);
 
-        Manager.User.Language = DropLanguage.itemText.text;
+        Manager.User.Language = DropLanguage.captionText.text;
 
         if(TglRandomize.isOn) {
             Manager.User.Mode = "Randomize";
@@ -37,8 +37,8 @@ public class SettingData : MonoBehaviour {
     public void Load() {
         FldBirth.text = Manager.User.BirthYear.ToString();
 
-        // Only the dropdown's item label text is written, not its selected index.
-        DropLanguage.itemText.text = Manager.User.Language;
+        // Only the dropdown's caption, which shows the picked option, is written, not its selected index.
+        DropLanguage.captionText.text = Manager.User.Language;
 
         if(Manager.User.Mode == "Randomize") {
             TglRandomize.isOn = true;

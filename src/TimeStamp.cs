@@ -34,10 +34,9 @@ public class TimeStamp{
         
         string text = "> 1 year";
         
-        // The threshold is 360 days, but the divisor below is 28 days, so 400 days shows as 14
-        // rather than 1.
+        // A year counts 360 days, the same as its threshold, so 400 days shows as 1.
         if (unixTime >= (3600*24*30*12)){    
-            unixTime = (unixTime / (3600*24*28));
+            unixTime = (unixTime / (3600*24*30*12));
             text = unixTime.ToString() + " tahun";
         }
         else if (unixTime >= (3600*24*28) && unixTime <= (3600*24*30*12)){    

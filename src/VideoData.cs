@@ -128,9 +128,8 @@ public class VideoData : MonoBehaviour {
             while(true) { 
                 // Autoplay stops if something else started playing or this item is busy.
                 if(Manager.IsPlaying || Busy) yield break;
-                // Picks a random key from 0 to Count-1, but the keys are video IDs. A key that is
-                // not present throws.
-                int id = Random.Range(0, Manager.Database.Count);
+                // Picks one of the catalogue's keys, which are the video IDs.
+                int id = System.Linq.Enumerable.ElementAt(Manager.Database.Keys, Random.Range(0, Manager.Database.Count));
                 TableVideo video = Manager.Database[id];
                 if(Manager.UserCheck(video)) {
                     yield return GetURL(video.Youtube);

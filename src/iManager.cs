@@ -35,6 +35,8 @@ public class iManager : MonoBehaviour
     public Text TextNotice;
 
     private string GoogleAPI = "YOUR_GOOGLE_API_KEY";
+    public string GoogleWebsite = "https://www.googleapis.com";
+    public string YoutubeWebsite = "https://www.youtube.com";
     private int pageCounter = 0;
     public bool FirstSetup = false;
 
@@ -166,6 +168,7 @@ public class iManager : MonoBehaviour
         // that pass the user check.
         if (Busy) return;
         ClearCategory();
+        Categories.Clear();
         VideosCategory.Clear();
 
         foreach (TableVideo data in Database.Values)
@@ -337,30 +340,29 @@ public class iManager : MonoBehaviour
 
         if (UserCheck(video))
         {
-            string url = "https://www.googleapis.com/youtube/v3/videos?id=" + video.Youtube + "&part=snippet,contentDetails,statistics&key=" + GoogleAPI;
+            string url = GoogleWebsite + "/youtube/v3/videos?id=" + video.Youtube + "&part=snippet,contentDetails,statistics&key=" + GoogleAPI;
             WWW web = new WWW(url);
             {
                 yield return web;
                 if (!string.IsNullOrEmpty(web.text))
                 {
                     JSONNode data = JSON.Parse(web.text);
-                    // Only the first item is read because the request asks for a single video id;
-                    // an empty items array makes this index fail before the try block.
-                    data = JSON.Parse(data["items"][0].ToString());
                     string thumbURL = string.Empty;
                     int width = 0;
                     int height = 0;
 
-                    // Any missing field in the response lands in the catch, which hides the slot
-                    // so it is not counted as a found video.
+                    // Any missing field in the response, or an empty items array, lands in the
+                    // catch, which hides the slot so it is not counted as a found video.
                     try
                     {
+                        // Only the first item is read because the request asks for a single video id.
+                        data = JSON.Parse(data["items"][0].ToString());
                         Videos[x].Pos = pos;
                         Videos[x].Data.Load(video);
                         Videos[x].TextTitle.text = (string)data["snippet"]["title"];
                         // The duration arrives as an ISO 8601 string such as "PT1H2M3S"; stripping
                         // "PT" and quotes and lowercasing gives "1h2m3s", which is split on 'h',
-                        // then 'm', then 's' into "01:02:03".
+                        // then 'm', then 's' into "01:02:03"; a missing part stays "00".
                         string dur = data["contentDetails"]["duration"].ToString().Replace("PT", string.Empty).Replace("\"", string.Empty).ToLower();
 
                         string hour = "00";
@@ -370,21 +372,19 @@ public class iManager : MonoBehaviour
                         string[] minArray = new string[2];
                         if (hourArray.Length > 1)
                         {
-                            minArray = hourArray[1].Split('m');
                             hour = hourArray[0];
-                            minute = minArray[0];
+                            dur = hourArray[1];
                         }
-                        else minArray = dur.Split('m');
+                        minArray = dur.Split('m');
 
                         // With no 'm' present the remainder is seconds only, so "45s" becomes
-                        // "00:00:45"; a value with hours and minutes but no seconds leaves an
-                        // empty second field.
+                        // "00:00:45".
                         if (minArray.Length > 1)
                         {
                             minute = minArray[0];
-                            second = minArray[1].Replace("s", string.Empty);
+                            dur = minArray[1];
                         }
-                        else second = dur.Replace("s", string.Empty);
+                        if (dur.Length > 0) second = dur.Replace("s", string.Empty);
 
                         // Each part is padded to two digits, so "5m7s" is shown as "00:05:07";
                         // parts with three or more digits are kept as they are.
@@ -492,8 +492,8 @@ public class iManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Walks backward from LastVideosMin, filling slots from the last one down to zero so the page
-    /// keeps its on-screen order.
+    /// Walks backward from the video before LastVideosMin, filling slots from the last one down to
+    /// zero so the page keeps its on-screen order.
     /// </summary>
     IEnumerator GetVideosPrev(string parent, string child)
     {
@@ -501,13 +501,10 @@ public class iManager : MonoBehaviour
         Thumbnails.Clear();
 
         VideoFound = false; int x = User.MaxPerPage - 1;
-        int last = LastVideosMin - User.MaxPerPage;
-        // The lower bound is clamped at zero; the walk stops after at most MaxPerPage + 1 indices
-        // even if some were skipped.
-        if (last <= 0) last = 0;
 
         string code = parent + "|" + child;
-        for (int i = LastVideosMin; i >= last; i--)
+        // The walk goes on down to index zero while slots are left, so skipped videos are made up.
+        for (int i = LastVideosMin - 1; i >= 0; i--)
         {
             int id = VideosCategory[code][i];
             yield return StartCoroutine(GetVideos(Database[id], i, x));
@@ -516,14 +513,15 @@ public class iManager : MonoBehaviour
             {
                 VideoFound = false;
                 x--;
+                // LastVideosMin follows the first video placed, and when the first slot from the
+                // end is filled, one past its index becomes the new LastVideoMax for the
+                // following next-page walk.
+                LastVideosMin = i;
+                if (x == User.MaxPerPage - 2)
+                    LastVideoMax = i + 1;
             }
 
-            LastVideosMin = i - 1;
-            // When the first slot from the end is filled, that index becomes the new LastVideoMax
-            // for the following next-page walk.
-            if (x == User.MaxPerPage - 2)
-                LastVideoMax = i;
-            else if (x < 0)
+            if (x < 0)
                 break;
         }
 
@@ -570,9 +568,9 @@ public class iManager : MonoBehaviour
         // MaxPerPage videos.
         for (int i = 0; i < Database.Count; i++)
         {
-            // A random key from 0 to Count - 1 is drawn; a key already shown in a slot is set to
-            // 0, and key 0 is always skipped.
-            int id = UnityEngine.Random.Range(0, Database.Count);
+            // One of the catalogue's keys is drawn; a key already shown in a slot is set to 0,
+            // and key 0 is always skipped.
+            int id = System.Linq.Enumerable.ElementAt(Database.Keys, UnityEngine.Random.Range(0, Database.Count));
             foreach (VideoData data in Videos)
             {
                 if (data.Data.ID == id)
