@@ -14,7 +14,7 @@ namespace UnityEngine {
         static List<MonoBehaviour> notStarted = new List<MonoBehaviour>();
 
         /// <summary>Coroutines that have not ended yet.</summary>
-        public static int Running { get { return routines.Count(c => !c.done); } }
+        public static int Running { get { return routines.Count; } }
 
         /// <summary>Loads a scene made of these root objects and calls Awake on its behaviours.</summary>
         public static void Load(params GameObject[] roots) {
@@ -48,7 +48,7 @@ namespace UnityEngine {
             foreach (Coroutine c in due) {
                 // Unity stops an object's coroutines when the object is deactivated.
                 if (!c.owner.gameObject.activeInHierarchy) c.done = true;
-                else if (!c.done && Ready(c)) Step(c);
+                else if (Ready(c)) Step(c);
             }
             routines.RemoveAll(c => c.done);
         }
