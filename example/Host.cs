@@ -126,7 +126,8 @@ public class Host {
         drop.captionText = Make("Label", drop.transform).AddComponent<Text>();
         drop.itemText = Make("Item Label", drop.transform).AddComponent<Text>();
         drop.options = options.Select(o => new Dropdown.OptionData(o)).ToList();
-        if (options.Length > 0) drop.value = 0;
+        // The scene's caption shows the first option, which is picked.
+        if (options.Length > 0) drop.captionText.text = options[0];
         return drop;
     }
 

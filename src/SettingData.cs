@@ -28,8 +28,7 @@ public class SettingData : MonoBehaviour {
             Manager.User.AutoPlay = false;
         }
 
-        // Play order is always saved as false, whatever TglOrder shows.
-        Manager.User.PlayInOrder = false;
+        Manager.User.PlayInOrder = TglOrder.isOn;
         
         Manager.SaveUser();
     }
@@ -37,8 +36,8 @@ public class SettingData : MonoBehaviour {
     public void Load() {
         FldBirth.text = Manager.User.BirthYear.ToString();
 
-        // Only the dropdown's caption, which shows the picked option, is written, not its selected index.
-        DropLanguage.captionText.text = Manager.User.Language;
+        // Selecting the stored language's option also updates the caption that shows it.
+        DropLanguage.value = DropLanguage.options.FindIndex(o => o.text == Manager.User.Language);
 
         if(Manager.User.Mode == "Randomize") {
             TglRandomize.isOn = true;

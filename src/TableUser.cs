@@ -39,10 +39,11 @@ public class TableUser {
     }
 
     /// <summary>
-    /// BirthYear, MaxPerPage and Language handling aside, this does not copy BirthYear, so the
-    /// copied age follows this object's birth year.
+    /// Copies the whole record; the age follows from the copied birth year.
     /// </summary>
     public void Load(TableUser t) {
+        MaxPerPage = t.MaxPerPage;
+        BirthYear = t.BirthYear;
         Age = t.Age;
         Language = t.Language;
         AutoPlay = t.AutoPlay;

@@ -151,13 +151,15 @@ public class VideoData : MonoBehaviour {
     }
 
     /// <summary>
-    /// Polls once a second for up to about 30 seconds. tempURL stays empty on timeout.
+    /// Requests the link again once a second for up to about 30 seconds. tempURL stays empty on
+    /// timeout.
     /// </summary>
     private IEnumerator getURLRoutine(string youtube) {
         tempURL = Manager.Youtube.RequestVideoURL(youtube);
         int limit = 0;
         while(string.IsNullOrEmpty(tempURL)) {
             yield return new WaitForSeconds(1f);
+            tempURL = Manager.Youtube.RequestVideoURL(youtube);
             limit++;
             if(limit > 30) {
                 tempURL = string.Empty;

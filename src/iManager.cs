@@ -479,7 +479,7 @@ public class iManager : MonoBehaviour
             // LastVideosMin records the index of the first video placed on this page, which is
             // where the previous-page walk starts.
             if (x == 1)
-                LastVideosMin = i;
+                LastVideosMin = Videos[0].Pos;
             else if (x >= User.MaxPerPage)
                 break;
         }
@@ -553,11 +553,12 @@ public class iManager : MonoBehaviour
     {
         pageCounter++;
         // After the first three random pages, and once the ads cooldown has passed, the catalogue
-        // is refreshed and an ad is shown.
+        // is refreshed and an ad is shown; the ad then loads the page itself.
         if (pageCounter > 3 && adsTime < DateTime.Now)
         {
             yield return Server.LoadDatabase();
             yield return Ads(false);
+            yield break;
         }
 
         Thumbnails.Clear();
@@ -622,8 +623,8 @@ public class iManager : MonoBehaviour
         // The next automatic ad is not offered for 30 minutes from now.
         adsTime = Clock.Local.AddMinutes(30);
         int cooldown = 0;
-        // Waits up to about 15 seconds for the ads service to be ready; past that the ad is
-        // skipped and adsState is set to -3.
+        // Waits up to about 15 seconds for the ads service to be ready; past that this ad is
+        // skipped with adsState at -3, which is reset for the next ad.
         while (!UnityEngine.Advertisements.Advertisement.isInitialized || !UnityEngine.Advertisements.Advertisement.IsReady("rewardedVideo"))
         {
             yield return new WaitForSeconds(1);
@@ -649,6 +650,11 @@ public class iManager : MonoBehaviour
             };
 
             UnityEngine.Advertisements.Advertisement.Show("rewardedVideo", options);
+            Server.Loading = false;
+            adsState = 0;
+        }
+        else
+        {
             Server.Loading = false;
             adsState = 0;
         }
@@ -695,12 +701,14 @@ public class iManager : MonoBehaviour
         PanelNotice.SetActive(true);
         ImgNotice.enabled = false;
         TextNotice.text = txt;
-        // The text fades to clear over the same 10 seconds the panel stays open.
+        // The text fades to clear over the same 10 seconds the panel stays open, and is made
+        // opaque again for the next notice.
         TextNotice.CrossFadeColor(Color.clear, 10, false, true);
         yield return new WaitForSeconds(10);
         PanelNotice.SetActive(false);
         ImgNotice.enabled = true;
         TextNotice.text = string.Empty;
+        TextNotice.CrossFadeColor(Color.white, 0, false, true);
         yield return null;
     }
     #endregion Notice

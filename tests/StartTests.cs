@@ -36,7 +36,8 @@ public class StartTests {
 
     [Fact]
     public void LockOpensSettingsOnTheTenthTapWithinEightSeconds() {
-        Host host = Scene.NewUser(5, "English", "Categorize");
+        string folder = Scene.NewFolder();
+        Host host = Scene.NewUser(5, "English", "Categorize", folder);
         for (int i = 0; i < 5; i++) host.Tap("Lock");
         Assert.Equal("5x", host.Menu.TextCounter.text);
         Scene.Run(() => false, 8.2f);
@@ -56,14 +57,44 @@ public class StartTests {
         Assert.True(!host.Setting.TglRandomize.isOn && host.Setting.TglCategorize.isOn && !host.Setting.TglAutoPlay.interactable);
         Assert.True(!host.Setting.TglOrder.isOn && host.Setting.TglRandom.isOn);
 
-        // Leaving Settings saves the language, shows an ad and reloads the list.
+        // Leaving Settings saves the language and order, shows an ad and reloads the list.
         int ads = Advertisement.Shown.Count;
-        host.Tap("language Indonesia", "Back");
+        host.Tap("Order", "language Indonesia", "Back");
         Assert.Equal(ads + 1, Advertisement.Shown.Count);
         Assert.Equal("Indonesia", host.Manager.User.Language);
         Assert.Equal(new[] { "Songs" }, host.Categories());
         host.Tap("1");
         Assert.Equal(new[] { "Lagu Anak" }, host.Categories());
+
+        // A later launch's Settings show what was saved, and English can be picked again.
+        host = Scene.Open(folder);
+        for (int i = 0; i < 10; i++) host.Tap("Lock");
+        Assert.True(host.Setting.TglOrder.isOn);
+        host.Tap("language English");
+        Assert.Equal("English", host.Setting.DropLanguage.captionText.text);
+        host.Tap("Back");
+        Assert.Equal(new[] { "Animals", "Songs" }, host.Categories());
+    }
+
+    [Fact]
+    public void AnAdThatIsNotReadyIsSkippedAndTheNextOneShows() {
+        Host host = Scene.NewUser(5, "English", "Categorize");
+        for (int i = 0; i < 10; i++) host.Tap("Lock");
+        int ads = Advertisement.Shown.Count;
+        Advertisement.Ready = false;
+        try {
+            host.Tap("Sponsor");
+        }
+        finally {
+            Advertisement.Ready = true;
+        }
+        Assert.Equal(ads, Advertisement.Shown.Count);
+        Assert.False(host.Server.PanelLoading.activeSelf);
+        Assert.Equal("Parent", host.Menu.Page);
+
+        for (int i = 0; i < 10; i++) host.Tap("Lock");
+        host.Tap("Sponsor");
+        Assert.Equal(ads + 1, Advertisement.Shown.Count);
     }
 
     [Fact]
@@ -76,6 +107,8 @@ public class StartTests {
         Assert.True(host.Manager.PanelNotice.activeSelf);
         Scene.Run(() => !host.Manager.PanelNotice.activeSelf, 1);
         Assert.False(host.Manager.PanelNotice.activeSelf);
+        // The faded text is opaque again for the next notice.
+        Assert.Equal(Color.white, host.Manager.TextNotice.color);
 
         host.Tap("1", "drag Back 120 340");
         Assert.Equal(new Vector3(120, 340, 0), host.Menu.BtnBack.transform.position);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's UI, events, Analytics and Advertisements, not Unity's own code:
 // the members that the app's scripts and its host call, doing their plain work. The ads service is
-// initialized and ready; Show records the placement and reports the ad as finished.
+// initialized and ready unless a test says otherwise; Show records the placement and reports the
+// ad as finished.
 using System;
 using System.Collections.Generic;
 
@@ -78,9 +79,12 @@ namespace UnityEngine.UI {
         public Text captionText, itemText;
         int picked;
 
+        /// <summary>As in Unity, the index is clamped to the options, and picking the picked option changes nothing.</summary>
         public int value {
             get { return picked; }
             set {
+                value = Math.Clamp(value, 0, options.Count - 1);
+                if (value == picked) return;
                 picked = value;
                 captionText.text = options[value].text;
             }
@@ -104,8 +108,10 @@ namespace UnityEngine.Advertisements {
 
     public static class Advertisement {
         public static List<string> Shown = new List<string>();
+        /// <summary>Whether an ad is ready; only a test sets it otherwise.</summary>
+        public static bool Ready = true;
         public static bool isInitialized { get { return true; } }
-        public static bool IsReady(string placementId) { return true; }
+        public static bool IsReady(string placementId) { return Ready; }
 
         public static void Show(string placementId, ShowOptions showOptions) {
             Shown.Add(placementId);
