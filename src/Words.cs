@@ -65,13 +65,12 @@ public class Words {
     }
     
     /// <summary>
-    /// The third argument is a length, not an end index. Null or empty text with a nonzero length
-    /// throws.
+    /// Null or empty text with a nonzero length throws.
     /// </summary>
-    public static string Remove(string txt, int start, int end) {
+    public static string Remove(string txt, int start, int length) {
         builder.Length = 0;
         if(!string.IsNullOrEmpty(txt)) builder.Insert(0, txt);
-        builder.Remove(start, end);
+        builder.Remove(start, length);
         return builder.ToString();
     }
 }

@@ -178,18 +178,18 @@ public class iManager : MonoBehaviour
                 List<string> cat;
                 if (Categories.TryGetValue(data.Category.Parent, out cat))
                 {
-                    bool flag = false;
+                    bool listed = false;
                     foreach (string s in cat)
                     {
                         if (s == data.Category.Child)
                         {
-                            flag = true;
+                            listed = true;
                             break;
                         }
                     }
 
                     // The linear search keeps each child name listed once per parent.
-                    if (!flag) cat.Add(data.Category.Child);
+                    if (!listed) cat.Add(data.Category.Child);
                 }
                 else
                 {
