@@ -59,7 +59,6 @@ public class ServerData : MonoBehaviour {
                                 // The database is cleared first, so every row is added fresh and
                                 // the update branch below is not reached.
                                 Manager.Database.Clear();
-                                int count = 0;
                                 foreach(string row in rows) {
                                     string[] column = row.Split('~');
                                     // Each row needs seven '~'-separated columns, otherwise
@@ -69,7 +68,7 @@ public class ServerData : MonoBehaviour {
                                         int id = 0;
                                         int.TryParse(column[0], out id);
                                         if(id > 0) {
-                                            TableVideo vid = new TableVideo();                                            
+                                            TableVideo vid;
                                             if(Manager.Database.TryGetValue(id, out vid)) {
                                                 vid.Category.Parent = column[1];
                                                 vid.Category.Child = column[2];
@@ -100,7 +99,6 @@ public class ServerData : MonoBehaviour {
                                             }
                                         }
                                     }
-                                    count++;
                                 }
                                 yield return Manager.SaveDB();
                                 // The version is stored only after the save finishes, so an

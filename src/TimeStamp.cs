@@ -11,8 +11,7 @@ public class TimeStamp{
         // Example: 86400 seconds times 10,000,000 gives 864,000,000,000 ticks, one day after
         // 1970-01-01.
         long adds = unixTimestamp * 10000000;
-        DateTime val = new DateTime(date.Ticks + adds);
-        return val;
+        return new DateTime(date.Ticks + adds);
     }
     
     public static long DateToUnixTime(DateTime date){

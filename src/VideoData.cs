@@ -15,7 +15,7 @@ public class VideoData : MonoBehaviour {
     /// <summary>
     /// Pos is -1 while the item holds no video.
     /// </summary>
-    private int posCount, _pos = -1;
+    private int _pos = -1;
     private bool _active;
     public bool Busy = true;
     private string tempURL = string.Empty;

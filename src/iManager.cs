@@ -396,9 +396,9 @@ public class iManager : MonoBehaviour
                         int.TryParse((string)data["statistics"]["likeCount"], out like);
                         Videos[x].TextLikes.text = "Likes:\n" + like.ToString("N0");
                         string size = "medium";
-                        int.TryParse((string)data["snippet"]["thumbnails"]["" + size]["width"], out width);
-                        int.TryParse((string)data["snippet"]["thumbnails"]["" + size]["height"], out height);
-                        thumbURL = (string)data["snippet"]["thumbnails"]["" + size]["url"];
+                        int.TryParse((string)data["snippet"]["thumbnails"][size]["width"], out width);
+                        int.TryParse((string)data["snippet"]["thumbnails"][size]["height"], out height);
+                        thumbURL = (string)data["snippet"]["thumbnails"][size]["url"];
                     }
                     catch (Exception)
                     {
