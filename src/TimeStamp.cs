@@ -10,14 +10,14 @@ public class TimeStamp{
         DateTime date = new DateTime(1970, 1, 1);
         // Example: 86400 seconds times 10,000,000 gives 864,000,000,000 ticks, one day after
         // 1970-01-01.
-        long adds = unixTimestamp * 10000000;
+        long adds = unixTimestamp * TimeSpan.TicksPerSecond;
         return new DateTime(date.Ticks + adds);
     }
     
     public static long DateToUnixTime(DateTime date){
         long unixTime = date.Ticks - new DateTime(1970, 1, 1).Ticks;
         // Integer division drops any fraction of a second.
-        unixTime /= 10000000;
+        unixTime /= TimeSpan.TicksPerSecond;
         return unixTime;
     }
     
