@@ -43,8 +43,8 @@ public class ServerData : MonoBehaviour {
                     Clock.ServerUnix = ct;
                     // The request token hashes the salt with the server timestamp, then encrypts
                     // it together with the timestamp.
-                    string cache = HashGenerator.MD5(Salt + string.Empty + timestamp);
-                    string hash = HashGenerator.Encrypt(timestamp + "~" + cache);
+                    string digest = HashGenerator.MD5(Salt + string.Empty + timestamp);
+                    string hash = HashGenerator.Encrypt(timestamp + "~" + digest);
                     string url = Website + "/videos.php?info=" + hash;
                     WWW load = new WWW(url);
                     yield return load;

@@ -7,7 +7,7 @@ public class SettingData : MonoBehaviour {
     public Dropdown DropAge, DropLanguage, DropLanguage2nd;
     public GameObject PanelInfo;
     public Toggle TglRandomize, TglCategorize, TglAutoPlay, TglRandom, TglOrder;
-    private bool proceed;
+    private bool changing;
 
     /// <summary>
     /// Writes the form into the user record and saves it. An invalid birth year leaves BirthYear at
@@ -58,8 +58,8 @@ public class SettingData : MonoBehaviour {
     public void ChangeRandomize() {
         // Re-entrancy guard: setting the paired toggle fires its handler, which would otherwise
         // toggle this one back.
-        if(proceed) return;
-        proceed = true;
+        if(changing) return;
+        changing = true;
         if(TglRandomize.isOn) {
             TglCategorize.isOn = false;
             TglAutoPlay.interactable = true;
@@ -68,12 +68,12 @@ public class SettingData : MonoBehaviour {
             TglCategorize.isOn = true;
             TglAutoPlay.interactable = false;
         }
-        proceed = false;
+        changing = false;
     }
 
     public void ChangeCategorize() {
-        if(proceed) return;
-        proceed = true;
+        if(changing) return;
+        changing = true;
         if(TglCategorize.isOn) {
             TglRandomize.isOn = false;
             TglAutoPlay.interactable = false;
@@ -82,30 +82,30 @@ public class SettingData : MonoBehaviour {
             TglRandomize.isOn = true;
             TglAutoPlay.interactable = true;
         }
-        proceed = false;
+        changing = false;
     }
 
     public void ChangeRandom() {
-        if(proceed) return;
-        proceed = true;
+        if(changing) return;
+        changing = true;
         if(TglRandom.isOn) {
             TglOrder.isOn = false;
         }
         else {
             TglOrder.isOn = true;
         }
-        proceed = false;        
+        changing = false;        
     }
 
     public void ChangeOrder() {
-        if(proceed) return;
-        proceed = true;
+        if(changing) return;
+        changing = true;
         if(TglOrder.isOn) {
             TglRandom.isOn = false;
         }
         else {
             TglRandom.isOn = true;
         }
-        proceed = false;
+        changing = false;
     }
 }
