@@ -650,14 +650,10 @@ public class iManager : MonoBehaviour
             };
 
             UnityEngine.Advertisements.Advertisement.Show("rewardedVideo", options);
-            Server.Loading = false;
-            adsState = 0;
         }
-        else
-        {
-            Server.Loading = false;
-            adsState = 0;
-        }
+
+        Server.Loading = false;
+        adsState = 0;
 
         // Whether or not an ad was shown, the menu is reloaded in the user's mode, which starts a
         // fresh list of videos.
